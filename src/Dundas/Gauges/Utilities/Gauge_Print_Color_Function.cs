@@ -1,0 +1,21 @@
+using DundasWinGauge;
+using System.Drawing.Printing;
+
+namespace Dundas.Gauges.Utilities
+{
+    public enum GaugeType
+    {
+        Circular,
+        Linear,
+        All
+    }
+
+    public enum GaugeColorTheme
+    {
+        PaleBlue,
+        Midnight,
+        SimpleBlack,
+        PaleGrey,
+        ElectricBlue
+    }
+}
