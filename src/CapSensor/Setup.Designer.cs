@@ -7,6 +7,24 @@ namespace CapSensor
 {
     public partial class Setup : Form
     {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -2814,5 +2832,44 @@ namespace CapSensor
             this.ResumeLayout(false);
 
         }
+
+        private System.Windows.Forms.TabControl tabControl1;
+        private System.Windows.Forms.TabPage tabPage1;
+        private System.Windows.Forms.TabPage tabPage2;
+        private System.Windows.Forms.TabPage tabPage3;
+        private System.Windows.Forms.TabPage tabPage4;
+        private System.Windows.Forms.TabPage tabPage5;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.Label label7;
+        private System.Windows.Forms.Label label_Sensors;
+        private System.Windows.Forms.Label label_Num_Sensors;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_Circular;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_Keypad;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_IO_Slider;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer4_Button;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_AMAD_Gamepad;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_AMAD_Calculator;
+        private Dundas.Gauges.WinControl.GaugeContainer gaugeContainer_AMAD_Slider;
+        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.CheckBox checkBox_pksa_supply_power;
+        private System.Windows.Forms.NumericUpDown numericUpDown_Slave_Addr;
+        private System.Windows.Forms.NumericUpDown numericUpDown_Sensor_Count;
+        private System.Windows.Forms.MenuStrip menuStrip_Custom;
+        private System.Windows.Forms.MenuStrip menuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem settingsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openCustomSettingToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveCustomSettingToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Custom_MT2;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Custom_MT2_Open;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Custom_MT2_Save;
+        private System.Windows.Forms.ToolStripMenuItem readCurrentFirmwareConfigurationToolStripMenuItem;
+        private System.Windows.Forms.Button button_Custom_MT2_Apply;
+        private System.Windows.Forms.MaskedTextBox maskedTextBox_SensorID;
+        private System.Windows.Forms.ToolTip toolTip1;
     }
 }

@@ -12,6 +12,18 @@ namespace CapSensor
         private int m_last_demo_board_index = 1;
         private int m_last_amad_board_index = 1;
 
+        // Gap in pixels between the Board window and the main window
+        private const int OFF = 10;
+
+        private bool m_form_has_loaded = false;
+        private bool m_we_have_displayed_a_custom_setup = false;
+        private bool m_we_have_displayed_a_custom_amad_setup = false;
+
+        public static thread_Light_Correct_Demo_Board_Object m_thread_Light_Correct_Demo_Board_Object;
+        public static thread_change_button_state m_thread_change_button_state;
+        public static thread_clear_state_indicators m_thread_clear_state_indicators;
+        public static thread_change_sensor_count m_thread_change_sensor_count;
+
         public Setup()
         {
             InitializeComponent();

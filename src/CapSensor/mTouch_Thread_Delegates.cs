@@ -38,7 +38,7 @@ namespace CapSensor
 	public delegate void thread_remove_gauge_from_high_end();
 	public delegate void thread_remove_gauge_from_low_end();
 	public delegate void thread_change_sensor_count(byte p_count);
-	public delegate void thread_change_button_state(int p_gauge, int p_button, int p_state);
+	public delegate void thread_change_button_state(gauge_indexes p_gauge, int p_button, int p_state);
 	public delegate void thread_Update_Status_Label(string p_label);
 	public delegate void thread_update_gauge_limit_textboxes();
 	public delegate void thread_change_nav_display(bool p_display, bool p_reset_display);
@@ -56,7 +56,7 @@ namespace CapSensor
 	public delegate void thread_write_fw();
 	public delegate void thread_set_color_of_all_gauges_to_red();
 //	####################################################
-	public delegate void thread_Change_Gauges_To_Defined_Setting(int p_index);
+	public delegate void thread_Change_Gauges_To_Defined_Setting(gauge_indexes p_index);
 	public delegate void thread_save_custom_sensor_names();
 	public delegate void thread_save_custom_amad_sensor_names();
 	public delegate void thread_copy_custom_last_values_to_current_display();
