@@ -257,6 +257,7 @@ namespace CapSensor
                     Form1.m_board_type = Form1.BOARD_TYPE.AMAD_CUSTOM;
                     Form1.m_thread_change_nav_display.BeginInvoke(true, true, null, null);
                     Form1.m_thread_Change_Gauges_To_Defined_Setting((gauge_indexes)gauge_indexes.AMAD_CUSTOM);
+                    m_we_have_displayed_a_custom_amad_setup = true;
                     break;
 
                 default:
