@@ -27,6 +27,8 @@ namespace CapSensor
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
+            this.timer_Poll = new System.Windows.Forms.Timer(this.components);
             this.gaugeContainer_Main = new Dundas.Gauges.WinControl.GaugeContainer();
             this.panel_Names = new System.Windows.Forms.Panel();
             this.panel_Navigation = new System.Windows.Forms.Panel();
@@ -118,6 +120,11 @@ namespace CapSensor
             this.toolStripStatusLabel_Status.Name = "toolStripStatusLabel_Status";
             this.toolStripStatusLabel_Status.Text = "Looking for the board...";
             // 
+            // timer_Poll
+            // 
+            this.timer_Poll.Interval = 100;
+            this.timer_Poll.Tick += new System.EventHandler(this.timer_Poll_Tick);
+            // 
             // Form1
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -154,5 +161,6 @@ namespace CapSensor
         private System.Windows.Forms.Button button_Add_High;
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel_Status;
+        private System.Windows.Forms.Timer timer_Poll;
     }
 }

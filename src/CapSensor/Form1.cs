@@ -30,6 +30,8 @@ namespace CapSensor
         private const ushort DEFAULT_TRIP = 50;
         private const ushort DEFAULT_GUARDBAND = 20;
         private const int GAUGE_WIDTH = 70;
+        private const int SEARCH_PAUSE = 1000;          // ms between two looks for a missing board
+        private const int MT2_SLIDER_SEGMENTS = 16;
 
         #endregion
 
@@ -166,6 +168,7 @@ namespace CapSensor
         // The board whose gauges are on display
         private BOARD_TYPE m_displayed_board;
         private Setup m_setup;
+        private Thread m_search_thread;
 
         public Form1()
         {
@@ -274,6 +277,20 @@ namespace CapSensor
             }
 
             copy_last_values_to_display(m_board_type);
+        }
+
+        // Thread safe
+        private void Update_Status_Label(string p_label)
+        {
+            if (this.InvokeRequired)
+            {
+                thread_Update_Status_Label d = new thread_Update_Status_Label(Update_Status_Label);
+                object[] temp = { p_label };
+                this.BeginInvoke(d, temp);
+                return;
+            }
+
+            toolStripStatusLabel_Status.Text = p_label;
         }
 
         // Thread safe
@@ -484,12 +501,38 @@ namespace CapSensor
 
             m_setup = new Setup();
             m_setup.Show(this);
+
+            m_search_thread = new Thread(search_for_sensor);
+            m_search_thread.IsBackground = true;
+            m_search_thread.Start();
+            m_look_for_sensor.Set();
+            timer_Poll.Start();
         }
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
+            m_search_thread.Abort();
             copy_current_settings_for_later_use();
             Communication.create_preference_file();
+        }
+
+        // Reads the attached board while polling is on
+        private void timer_Poll_Tick(object sender, EventArgs e)
+        {
+            if (!m_sensor_is_attached || !m_settings.enable_polling)
+            {
+                return;
+            }
+
+            if (Communication.read_sensor_data())
+            {
+                show_readings();
+            }
+            else
+            {
+                m_sensor_is_attached = false;
+                m_look_for_sensor.Set();
+            }
         }
 
         private void button_Add_Low_Click(object sender, EventArgs e)
@@ -515,6 +558,96 @@ namespace CapSensor
         #endregion
 
         #region Private Methods
+
+        // Waits for a request, then looks for the selected board until it answers
+        private void search_for_sensor()
+        {
+            while (true)
+            {
+                m_search_thread_is_stopped.Set();
+                m_look_for_sensor.WaitOne();
+                m_search_thread_is_stopped.Reset();
+                m_sensor_is_attached = false;
+
+                while (!m_sensor_is_attached)
+                {
+                    if (look_for_sensor())
+                    {
+                        m_sensor_is_attached = true;
+                        Update_Status_Label("Board found");
+                    }
+                    else
+                    {
+                        Update_Status_Label("No board found");
+                        Setup.m_thread_clear_state_indicators();
+                        Thread.Sleep(SEARCH_PAUSE);
+                    }
+                }
+            }
+        }
+
+        private static bool look_for_sensor()
+        {
+            byte count = 0;
+
+            if (m_device_type == "USB")
+            {
+                return Communication.read_sensor_data();
+            }
+
+            if (!Communication.ReadNumSensors(m_settings.slave_addr, ref count))
+            {
+                return false;
+            }
+
+            if (m_board_type == BOARD_TYPE.CUSTOM)
+            {
+                NUM_CUSTOM_SENSORS = count;
+                m_settings.num_gauges = count;
+                Setup.m_thread_change_sensor_count(count);
+                m_thread_determine_button_state();
+            }
+            return true;
+        }
+
+        // The last reading on the gauges, and the touched sensors lit on the Board window
+        private void show_readings()
+        {
+            update_gauges();
+
+            switch (m_board_type)
+            {
+                case BOARD_TYPE.CUSTOM:
+                case BOARD_TYPE.AMAD_CUSTOM:
+                    break;
+
+                case BOARD_TYPE.AMAD_SLIDER:
+                    int segment = 1 + m_detect_info.slider_value * MT2_SLIDER_SEGMENTS / 256;
+                    for (int i = 1; i <= MT2_SLIDER_SEGMENTS; i++)
+                    {
+                        bool touched = (m_detect_info.button_touch != 0) && (i == segment);
+                        Setup.m_thread_change_button_state(gauge_indexes.AMAD_SLIDER, i, touched ? Communication.ON : Communication.OFF);
+                    }
+                    break;
+
+                case BOARD_TYPE.AMAD_GAMEPAD:
+                case BOARD_TYPE.AMAD_CALCULATOR:
+                    for (int i = 0; i < m_settings.num_gauges; i++)
+                    {
+                        bool touched = (m_detect_info.button_touch & (1u << i)) != 0;
+                        Setup.m_thread_change_button_state((gauge_indexes)m_board_type, i, touched ? Communication.ON : Communication.OFF);
+                    }
+                    break;
+
+                default:
+                    for (int i = 0; i < m_settings.num_gauges; i++)
+                    {
+                        bool touched = (m_sensor_data[i].avg - m_sensor_data[i].raw) > m_sensor_data[i].trip;
+                        Setup.m_thread_change_button_state((gauge_indexes)m_board_type, i, touched ? Communication.ON : Communication.OFF);
+                    }
+                    break;
+            }
+        }
 
         private static bool is_custom(BOARD_TYPE p_board)
         {

@@ -100,6 +100,25 @@ namespace CapSensor.Tests
             Settle();
         }
 
+        // Waits until p_condition holds, as a user watching the windows would
+        public bool Wait(Func<bool> p_condition)
+        {
+            for (int tries = 0; tries < 100; tries++)
+            {
+                if (Do(p_condition))
+                {
+                    return true;
+                }
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        public string Status()
+        {
+            return Do(() => Main_Control<StatusStrip>("statusStrip1").Items[0].Text);
+        }
+
         // The text of the message box the program shows; Return then closes it
         public string Message()
         {

@@ -164,17 +164,17 @@ namespace CapSensor.Tests
         {
             string board = TestBoard.Use(16, i => "600 620 99 9");
             string file = Path.Combine(TestBoard.Folder, "lid.cpf");
-            Form1.NUM_CUSTOM_SENSORS = 3;
             using (App app = new App())
             {
                 select_tab(app, 2);
+                Assert.True(app.Wait(() => Form1.NUM_CUSTOM_SENSORS == 16));
                 app.Click(app.Main_Control<Button>("button_Add_High"));
                 app.Do(() => name_boxes(app)[0].Text = "Top");
                 app.Do(() => name_boxes(app)[1].Text = "Lid");
 
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("saveCustomSettingToolStripMenuItem").PerformClick());
                 app.Answer(file);
-                Assert.Contains("Total_Num_Sensors      :   3", File.ReadAllText(file));
+                Assert.Contains("Total_Num_Sensors      :   16", File.ReadAllText(file));
 
                 app.Click(app.Main_Control<Button>("button_Remove_High"));
                 app.Do(() => name_boxes(app)[0].Text = "Base");
