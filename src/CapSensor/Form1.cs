@@ -319,6 +319,7 @@ namespace CapSensor
                 update_gauges();
                 Setup.m_thread_clear_state_indicators();
                 m_sensor_is_attached = false;
+                m_look_for_sensor.Set();
             }
         }
 
