@@ -2187,7 +2187,7 @@ namespace CapSensor
 
             //Get PickitS version and file version info from PickitS.dll
             String directory = System.IO.Directory.GetCurrentDirectory();
-            dll_file = directory + "\\PICkitS.dll";
+            dll_file = Path.Combine(directory, "PICkitS.dll");
             if (File.Exists(dll_file))
             {
                 status = true;

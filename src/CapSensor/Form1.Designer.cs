@@ -38,9 +38,17 @@ namespace CapSensor
             this.button_Add_High = new System.Windows.Forms.Button();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
             this.toolStripStatusLabel_Status = new System.Windows.Forms.ToolStripStatusLabel();
+            this.menuStrip_Main = new System.Windows.Forms.MenuStrip();
+            this.autoscaleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.enablePollingToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.useDefaultTripAndGuardbandToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.gaugeContainer_Main)).BeginInit();
             this.panel_Navigation.SuspendLayout();
             this.statusStrip1.SuspendLayout();
+            this.menuStrip_Main.SuspendLayout();
             this.SuspendLayout();
             // 
             // gaugeContainer_Main
@@ -120,6 +128,55 @@ namespace CapSensor
             this.toolStripStatusLabel_Status.Name = "toolStripStatusLabel_Status";
             this.toolStripStatusLabel_Status.Text = "Looking for the board...";
             // 
+            // menuStrip_Main
+            // 
+            this.menuStrip_Main.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.autoscaleToolStripMenuItem,
+            this.optionsToolStripMenuItem,
+            this.helpToolStripMenuItem});
+            this.menuStrip_Main.Name = "menuStrip_Main";
+            this.menuStrip_Main.TabIndex = 4;
+            // 
+            // autoscaleToolStripMenuItem
+            // 
+            this.autoscaleToolStripMenuItem.Name = "autoscaleToolStripMenuItem";
+            this.autoscaleToolStripMenuItem.Text = "Autoscale";
+            this.autoscaleToolStripMenuItem.Click += new System.EventHandler(this.autoscaleToolStripMenuItem_Click);
+            // 
+            // optionsToolStripMenuItem
+            // 
+            this.optionsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.enablePollingToolStripMenuItem,
+            this.useDefaultTripAndGuardbandToolStripMenuItem});
+            this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
+            this.optionsToolStripMenuItem.Text = "Options";
+            this.optionsToolStripMenuItem.DropDownOpening += new System.EventHandler(this.optionsToolStripMenuItem_DropDownOpening);
+            // 
+            // enablePollingToolStripMenuItem
+            // 
+            this.enablePollingToolStripMenuItem.Name = "enablePollingToolStripMenuItem";
+            this.enablePollingToolStripMenuItem.Text = "Enable Polling";
+            this.enablePollingToolStripMenuItem.Click += new System.EventHandler(this.enablePollingToolStripMenuItem_Click);
+            // 
+            // useDefaultTripAndGuardbandToolStripMenuItem
+            // 
+            this.useDefaultTripAndGuardbandToolStripMenuItem.Name = "useDefaultTripAndGuardbandToolStripMenuItem";
+            this.useDefaultTripAndGuardbandToolStripMenuItem.Text = "Use Default Trip and Guardband";
+            this.useDefaultTripAndGuardbandToolStripMenuItem.Click += new System.EventHandler(this.useDefaultTripAndGuardbandToolStripMenuItem_Click);
+            // 
+            // helpToolStripMenuItem
+            // 
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.aboutToolStripMenuItem});
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Text = "Help";
+            // 
+            // aboutToolStripMenuItem
+            // 
+            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+            this.aboutToolStripMenuItem.Text = "About";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
+            // 
             // timer_Poll
             // 
             this.timer_Poll.Interval = 100;
@@ -135,6 +192,8 @@ namespace CapSensor
             this.Controls.Add(this.panel_Names);
             this.Controls.Add(this.panel_Navigation);
             this.Controls.Add(this.statusStrip1);
+            this.Controls.Add(this.menuStrip_Main);
+            this.MainMenuStrip = this.menuStrip_Main;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Location = new System.Drawing.Point(300, 40);
             this.MaximizeBox = false;
@@ -147,6 +206,8 @@ namespace CapSensor
             this.panel_Navigation.ResumeLayout(false);
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
+            this.menuStrip_Main.ResumeLayout(false);
+            this.menuStrip_Main.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -162,5 +223,12 @@ namespace CapSensor
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel_Status;
         private System.Windows.Forms.Timer timer_Poll;
+        private System.Windows.Forms.MenuStrip menuStrip_Main;
+        private System.Windows.Forms.ToolStripMenuItem autoscaleToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem enablePollingToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem useDefaultTripAndGuardbandToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
     }
 }

@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using Dundas.Gauges.WinControl;
+using Dundas.Gauges.Utilities;
 
 namespace CapSensor
 {
@@ -536,6 +538,42 @@ namespace CapSensor
             }
         }
 
+        private void autoscaleToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Communication.Autoscale_All();
+        }
+
+        // The options show their current values
+        private void optionsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            enablePollingToolStripMenuItem.Checked = m_settings.enable_polling;
+            useDefaultTripAndGuardbandToolStripMenuItem.Checked = m_use_default_trip_and_guardband;
+        }
+
+        private void enablePollingToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            m_thread_toggle_polling(!m_settings.enable_polling);
+        }
+
+        private void useDefaultTripAndGuardbandToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            m_use_default_trip_and_guardband = !m_use_default_trip_and_guardband;
+        }
+
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            String pickits_version = "not found";
+            FileVersionInfo version_info = null;
+            UInt16 fw_version = 0;
+            String fw_version_text = "not found";
+
+            Communication.get_PickitS_info(ref pickits_version, ref version_info);
+            Communication.return_fw_version(ref fw_version, ref fw_version_text);
+
+            MessageBox.Show("mTouch Diagnostic Tool\n\nPICkitS.dll version: " + pickits_version +
+                            "\nPKSA firmware version: " + fw_version_text, "About");
+        }
+
         private void button_Add_Low_Click(object sender, EventArgs e)
         {
             add_gauge_to_low_end();
@@ -772,6 +810,7 @@ namespace CapSensor
                 panel_Names.Controls.Add(name);
             }
 
+            GaugeAutoColor.AutoColor(gaugeContainer_Main, GaugeType.Linear, GaugeColorTheme.PaleGrey);
             update_gauges();
             determine_button_state();
         }

@@ -88,15 +88,23 @@ namespace CapSensor.Tests
             Settle();
         }
 
-        // Answers a dialog: types p_text, then Return
-        public void Answer(string p_text)
+        // Answers the file dialog titled p_title: types p_name (in the current directory), then Return
+        public void Answer(string p_title, string p_name)
         {
-            Thread.Sleep(1500);
-            if (p_text != "")
+            string search = "search --onlyvisible --maxdepth 1 --name '^" + p_title + "$'";
+            for (int tries = 0; tries < 100 && Xdotool(search) != 0; tries++)
             {
-                Xdotool("type --delay 20 '" + p_text + "'");
+                Thread.Sleep(100);
             }
-            Xdotool("key Return");
+            Thread.Sleep(500);
+            Xdotool("search --onlyvisible --name '^File name:$' mousemove --window %1 130 8 click 1");
+            Xdotool("type --delay 20 '" + p_name + "'");
+            for (int tries = 0; tries < 10 && Xdotool(search) == 0; tries++)
+            {
+                Thread.Sleep(300);
+                Xdotool("key Return");
+                Thread.Sleep(700);
+            }
             Settle();
         }
 
@@ -119,27 +127,30 @@ namespace CapSensor.Tests
             return Do(() => Main_Control<StatusStrip>("statusStrip1").Items[0].Text);
         }
 
-        // The text of the message box the program shows; Return then closes it
+        // The text of the message box the program shows, which is then closed
         public string Message()
         {
             for (int tries = 0; tries < 100; tries++)
             {
                 Thread.Sleep(100);
-                Form box = Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+                Form box = Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible));
                 if (box != null)
                 {
                     string text = Field<string>(box, "msgbox_text");
-                    Answer("");
+                    Do(() => box.Close());
+                    Settle();
                     return text;
                 }
             }
             return null;
         }
 
-        public static void Xdotool(string p_arguments)
+        public static int Xdotool(string p_arguments)
         {
-            Process process = Process.Start(new ProcessStartInfo("xdotool", p_arguments) { UseShellExecute = false });
+            Process process = Process.Start(new ProcessStartInfo("xdotool", p_arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            process.StandardOutput.ReadToEnd();
             process.WaitForExit();
+            return process.ExitCode;
         }
 
         // Lets the calls the windows queued for each other run

@@ -173,7 +173,7 @@ namespace CapSensor.Tests
                 app.Do(() => name_boxes(app)[1].Text = "Lid");
 
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("saveCustomSettingToolStripMenuItem").PerformClick());
-                app.Answer(file);
+                app.Answer("Save Preference File", Path.GetFileName(file));
                 Assert.Contains("Total_Num_Sensors      :   16", File.ReadAllText(file));
 
                 app.Click(app.Main_Control<Button>("button_Remove_High"));
@@ -181,7 +181,7 @@ namespace CapSensor.Tests
                 Assert.Equal(new[] { "Base" }, names(app));
 
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("openCustomSettingToolStripMenuItem").PerformClick());
-                app.Answer(file);
+                app.Answer("Open", Path.GetFileName(file));
 
                 Assert.Equal(new[] { "Top", "Lid" }, names(app));
                 Assert.Equal(new[] { "13", "600", "620", "50", "20" }, TestBoard.Line(board, 13));
@@ -212,12 +212,12 @@ namespace CapSensor.Tests
                 Assert.Equal(3, Form1.NUM_AMAD_CUSTOM_SENSORS);
 
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("toolStripMenuItem_Custom_MT2_Save").PerformClick());
-                app.Answer(file);
+                app.Answer("Save Preference File", Path.GetFileName(file));
                 Assert.Contains("Sensor_Indices         : 01 04 07", File.ReadAllText(file));
 
                 File.WriteAllLines(board, File.ReadAllLines(board).Where(l => !l.StartsWith("group")));
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("toolStripMenuItem_Custom_MT2_Open").PerformClick());
-                app.Answer(file);
+                app.Answer("Open", Path.GetFileName(file));
                 Assert.Equal("Custom configuration written to firmware and verified", app.Message());
                 Assert.Contains("group 0x01 0x04 0x07", File.ReadAllLines(board));
 
