@@ -80,6 +80,13 @@ namespace CapSensor.Tests
             return Field<T>(Main, p_name);
         }
 
+        // Selects a tab of the Board window
+        public void Select_Tab(int p_index)
+        {
+            Do(() => Board_Control<TabControl>("tabControl1").SelectedIndex = p_index);
+            Settle();
+        }
+
         // Clicks a point of the control with the X server's pointer, as a user does
         public void Click(Control p_control, float p_x = 0.5F, float p_y = 0.5F)
         {

@@ -24,12 +24,6 @@ namespace CapSensor.Tests
             return p_app.Do(() => name_boxes(p_app).Select(c => c.Text).ToArray());
         }
 
-        private static void select_tab(App p_app, int p_index)
-        {
-            p_app.Do(() => p_app.Board_Control<TabControl>("tabControl1").SelectedIndex = p_index);
-            p_app.Settle();
-        }
-
         private static bool navigation_shown(App p_app)
         {
             return p_app.Do(() => p_app.Main_Control<Panel>("panel_Navigation").Visible);
@@ -72,7 +66,7 @@ namespace CapSensor.Tests
             Form1.m_pksa_should_power_the_device = false;
             using (App app = new App())
             {
-                select_tab(app, 2);
+                app.Select_Tab(2);
                 Assert.Equal(Form1.BOARD_TYPE.CUSTOM, Form1.m_board_type);
                 Assert.Equal("PKSA", Form1.m_device_type);
                 Assert.Equal("vdd external", vdd(board));
@@ -80,19 +74,19 @@ namespace CapSensor.Tests
                 Assert.False(app.Do(() => ((TextBox)name_boxes(app)[0]).ReadOnly));
                 app.Do(() => name_boxes(app)[0].Text = "Lid");
 
-                select_tab(app, 3);
+                app.Select_Tab(3);
                 Assert.Equal(Form1.BOARD_TYPE.AMAD_CALCULATOR, Form1.m_board_type);
                 Assert.Equal("USB", Form1.m_device_type);
                 Assert.False(navigation_shown(app));
                 Assert.Equal(20, names(app).Length);
                 Assert.Equal("Lid", Form1.m_custom_last_values[0].DisplayName);
 
-                select_tab(app, 4);
+                app.Select_Tab(4);
                 Assert.Equal(Form1.BOARD_TYPE.AMAD_CUSTOM, Form1.m_board_type);
                 Assert.True(navigation_shown(app));
                 app.Do(() => name_boxes(app)[0].Text = "Knob");
 
-                select_tab(app, 1);
+                app.Select_Tab(1);
                 Assert.Equal(Form1.BOARD_TYPE.BUTTON_4, Form1.m_board_type);
                 Assert.Equal("PKSA", Form1.m_device_type);
                 Assert.Equal("vdd 5.0", vdd(board));
@@ -100,7 +94,7 @@ namespace CapSensor.Tests
                 Assert.True(app.Do(() => ((TextBox)name_boxes(app)[0]).ReadOnly));
                 Assert.Equal("Knob", Form1.m_custom_amad_last_values[0].DisplayName);
 
-                select_tab(app, 2);
+                app.Select_Tab(2);
                 Assert.Equal(new[] { "Lid" }, names(app));
             }
             Form1.m_pksa_should_power_the_device = true;
@@ -113,7 +107,7 @@ namespace CapSensor.Tests
             Form1.NUM_CUSTOM_SENSORS = 3;
             using (App app = new App())
             {
-                select_tab(app, 2);
+                app.Select_Tab(2);
                 Button add_low = app.Main_Control<Button>("button_Add_Low");
                 Button remove_low = app.Main_Control<Button>("button_Remove_Low");
                 Button add_high = app.Main_Control<Button>("button_Add_High");
@@ -137,7 +131,7 @@ namespace CapSensor.Tests
             Form1.NUM_CUSTOM_SENSORS = 3;
             using (App app = new App())
             {
-                select_tab(app, 2);
+                app.Select_Tab(2);
                 app.Click(app.Main_Control<Button>("button_Add_High"));
                 Assert.Equal(2, names(app).Length);
 
@@ -166,7 +160,7 @@ namespace CapSensor.Tests
             string file = Path.Combine(TestBoard.Folder, "lid.cpf");
             using (App app = new App())
             {
-                select_tab(app, 2);
+                app.Select_Tab(2);
                 Assert.True(app.Wait(() => Form1.NUM_CUSTOM_SENSORS == 16));
                 app.Click(app.Main_Control<Button>("button_Add_High"));
                 app.Do(() => name_boxes(app)[0].Text = "Top");
@@ -197,7 +191,7 @@ namespace CapSensor.Tests
             string file = Path.Combine(TestBoard.Folder, "knobs.mt2");
             using (App app = new App())
             {
-                select_tab(app, 4);
+                app.Select_Tab(4);
                 NumericUpDown count = app.Board_Control<NumericUpDown>("numericUpDown_Sensor_Count");
                 MaskedTextBox ids = app.Board_Control<MaskedTextBox>("maskedTextBox_SensorID");
                 Button apply = app.Board_Control<Button>("button_Custom_MT2_Apply");

@@ -77,7 +77,7 @@ namespace CapSensor.Tests
                 click(app, "enablePollingToolStripMenuItem");
                 Assert.True(app.Wait(() => Form1.m_sensor_data[0].raw == 580));
 
-                app.Do(() => app.Board_Control<TabControl>("tabControl1").SelectedIndex = 2);
+                app.Select_Tab(2);
                 app.Start(() => app.Board_Control<ToolStripMenuItem>("openCustomSettingToolStripMenuItem").PerformClick());
                 app.Answer("Open", Path.GetFileName(file));
                 Assert.Equal("Top", app.Do(() => app.Main_Control<Panel>("panel_Names").Controls[0].Text));

@@ -44,7 +44,7 @@ namespace CapSensor.Tests
             string board = TestBoard.Use(20, i => "690 700 50 20");
             using (App app = new App())
             {
-                app.Do(() => app.Board_Control<TabControl>("tabControl1").SelectedIndex = 3);
+                app.Select_Tab(3);
                 GaugeContainer calculator = app.Board_Control<GaugeContainer>("gaugeContainer_AMAD_Calculator");
                 set_raw(board, 19, 600);
                 Assert.True(app.Wait(() => calculator.StateIndicators[19].Value == Communication.ON));
@@ -81,7 +81,7 @@ namespace CapSensor.Tests
             TestBoard.Plain(6);
             using (App app = new App())
             {
-                app.Do(() => app.Board_Control<TabControl>("tabControl1").SelectedIndex = 2);
+                app.Select_Tab(2);
 
                 Assert.True(app.Wait(() => app.Board_Control<Label>("label_Sensors").Text == "6"));
                 Assert.Equal(6, Form1.NUM_CUSTOM_SENSORS);
