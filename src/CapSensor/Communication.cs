@@ -390,9 +390,11 @@ namespace CapSensor
                 String date = date_Time.ToLongDateString();
                 String time = date_Time.ToLongTimeString();
 
+                StreamWriter sr = null;
+
                 try
                 {
-                    StreamWriter sr = File.CreateText(saveFiledialog1.FileName);
+                    sr = File.CreateText(saveFiledialog1.FileName);
 
                     line = string.Format("; Custom Preference File For mTouch Diagnostic Tool");
                     sr.WriteLine(line);
@@ -471,6 +473,16 @@ namespace CapSensor
                 }
                 catch
                 {
+                    if (sr != null)
+                    {
+                        try
+                        {
+                            sr.Close();
+                        }
+                        catch
+                        {
+                        }
+                    }
                     done = false;
                 }                   
             }
@@ -500,9 +512,11 @@ namespace CapSensor
                 String date = date_Time.ToLongDateString();
                 String time = date_Time.ToLongTimeString();
 
+                StreamWriter sr = null;
+
                 try
                 {
-                    StreamWriter sr = File.CreateText(saveFiledialog1.FileName);
+                    sr = File.CreateText(saveFiledialog1.FileName);
 
                     line = string.Format("; Custom Preference File For mTouch2 Diagnostic Tool");
                     sr.WriteLine(line);
@@ -581,6 +595,16 @@ namespace CapSensor
                 }
                 catch
                 {
+                    if (sr != null)
+                    {
+                        try
+                        {
+                            sr.Close();
+                        }
+                        catch
+                        {
+                        }
+                    }
                     done = false;
                 }
             }
@@ -599,9 +623,11 @@ namespace CapSensor
             String date = date_Time.ToLongDateString();
             String time = date_Time.ToLongTimeString();
 
+            StreamWriter sr = null;
+
             try
             {
-                StreamWriter sr = File.CreateText(PREFERENCE_FILE);
+                sr = File.CreateText(PREFERENCE_FILE);
 
                 line = string.Format("; Preference File For mTouch Diagnostic Tool");
                 sr.WriteLine(line);
@@ -1071,6 +1097,16 @@ namespace CapSensor
             }
             catch
             {
+                if (sr != null)
+                {
+                    try
+                    {
+                        sr.Close();
+                    }
+                    catch
+                    {
+                    }
+                }
                 done = false;
             }
             
@@ -1081,11 +1117,13 @@ namespace CapSensor
         {
             bool    done = false;
 
+            StreamReader sr = null;
+
             try
             {
                 if (File.Exists(PREFERENCE_FILE))
                 {
-                    StreamReader    sr = File.OpenText(PREFERENCE_FILE);
+                    sr = File.OpenText(PREFERENCE_FILE);
 
                     String  line = "";
                     String  delimitors = " \t";
@@ -1663,6 +1701,10 @@ namespace CapSensor
             }
             catch
             {
+                if (sr != null)
+                {
+                    sr.Close();
+                }
                 done = false;
             }
 
@@ -1682,11 +1724,13 @@ namespace CapSensor
             
             if (openFiledialog1.ShowDialog() == DialogResult.OK)
             {
+                StreamReader sr = null;
+
                 try
                 {
                     if (File.Exists(openFiledialog1.FileName))
                     {
-                        StreamReader sr = File.OpenText(openFiledialog1.FileName);
+                        sr = File.OpenText(openFiledialog1.FileName);
 
                         String line = "";
                         String delimitors = " \t";
@@ -1806,6 +1850,10 @@ namespace CapSensor
                 }
                 catch
                 {
+                    if (sr != null)
+                    {
+                        sr.Close();
+                    }
                     done = false;
                 }
             }
@@ -1827,11 +1875,13 @@ namespace CapSensor
 
             if (openFiledialog1.ShowDialog() == DialogResult.OK)
             {
+                StreamReader sr = null;
+
                 try
                 {
                     if (File.Exists(openFiledialog1.FileName))
                     {
-                        StreamReader sr = File.OpenText(openFiledialog1.FileName);
+                        sr = File.OpenText(openFiledialog1.FileName);
 
                         String line = "";
                         String delimitors = " \t";
@@ -1958,6 +2008,10 @@ namespace CapSensor
                 }
                 catch
                 {
+                    if (sr != null)
+                    {
+                        sr.Close();
+                    }
                     done = false;
                 }
             }
@@ -2130,6 +2184,11 @@ namespace CapSensor
                     percent = 1.05;
                     upper_limit = (int)(Form1.m_sensor_data[p_index].avg * percent);
                     break;
+            }
+
+            if (upper_limit > 65535)
+            {
+                upper_limit = 65535;
             }
 
             // Move the limit that will be farther from the current limit first

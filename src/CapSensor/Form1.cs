@@ -325,6 +325,26 @@ namespace CapSensor
             }
         }
 
+        // Thread safe: the count a custom board reports, taken on the window's thread that also switches boards
+        private void change_custom_sensor_count(byte p_count)
+        {
+            if (this.InvokeRequired)
+            {
+                thread_change_sensor_count d = new thread_change_sensor_count(change_custom_sensor_count);
+                object[] temp = { p_count };
+                this.Invoke(d, temp);
+                return;
+            }
+
+            if (m_board_type == BOARD_TYPE.CUSTOM)
+            {
+                NUM_CUSTOM_SENSORS = p_count;
+                m_settings.num_gauges = p_count;
+                Setup.m_thread_change_sensor_count(p_count);
+                determine_button_state();
+            }
+        }
+
         // Thread safe
         private void determine_button_state()
         {
@@ -639,13 +659,7 @@ namespace CapSensor
                 return false;
             }
 
-            if (m_board_type == BOARD_TYPE.CUSTOM)
-            {
-                NUM_CUSTOM_SENSORS = count;
-                m_settings.num_gauges = count;
-                Setup.m_thread_change_sensor_count(count);
-                m_thread_determine_button_state();
-            }
+            m_main_form.change_custom_sensor_count(count);
             return true;
         }
 

@@ -4,6 +4,7 @@ using Dundas.Charting.WinControl;
 using System.Threading;
 using Dundas.Gauges.WinControl;
 using System.Drawing;
+using System.Globalization;
 
 namespace CapSensor
 {
@@ -714,7 +715,7 @@ namespace CapSensor
         private void button_Custom_MT2_Apply_Click(object sender, EventArgs e)
         {
             byte[] group_id = new byte[10];
-            string[] id_strings = maskedTextBox_SensorID.Text.Split(new Char[0]);
+            string[] id_strings = maskedTextBox_SensorID.Text.Split(new Char[0], StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < id_strings.Length; i++)
             {
@@ -722,9 +723,13 @@ namespace CapSensor
                 {
                     break;
                 }
+                else if (!Byte.TryParse(id_strings[i], NumberStyles.HexNumber, null, out group_id[i]))
+                {
+                    MessageBox.Show("Error creating custom configuration");
+                    return;
+                }
                 else
                 {
-                    group_id[i] = Convert.ToByte(id_strings[i], 16);
                     Form1.m_custom_amad_sensor_array[i] = group_id[i];
                 }
             }
@@ -795,7 +800,14 @@ namespace CapSensor
 
         private void toolStripMenuItem_Custom_MT2_Save_Click(object sender, EventArgs e)
         {
-            string[] id_temp_string = maskedTextBox_SensorID.Text.Split(new Char[0]);
+            string[] id_temp_string = maskedTextBox_SensorID.Text.Split(new Char[0], StringSplitOptions.RemoveEmptyEntries);
+            byte id;
+
+            if (id_temp_string.Length == 0)
+            {
+                MessageBox.Show("Error: sensor id's are hex, 00-FF");
+                return;
+            }
 
             for (int i = 0; i < id_temp_string.Length; i++)
             {
@@ -803,9 +815,14 @@ namespace CapSensor
                 {
                     break;
                 }
+                else if (!Byte.TryParse(id_temp_string[i], NumberStyles.HexNumber, null, out id))
+                {
+                    MessageBox.Show("Error: sensor id's are hex, 00-FF");
+                    return;
+                }
                 else
                 {
-                    Form1.m_custom_amad_sensor_array[i] = Convert.ToByte(id_temp_string[i], 16);
+                    Form1.m_custom_amad_sensor_array[i] = id;
                 }
             }
             Form1.NUM_AMAD_CUSTOM_SENSORS = (ushort)id_temp_string.Length;

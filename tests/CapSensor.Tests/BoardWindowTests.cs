@@ -220,6 +220,24 @@ namespace CapSensor.Tests
                 Assert.Equal(2, app.Do(() => count.Value));
                 Assert.Equal("02 05", app.Do(() => ids.Text));
 
+                app.Do(() => count.Value = 3);
+                app.Do(() => ids.Text = "0104");
+                app.Start(() => apply.PerformClick());
+                Assert.Equal("Custom configuration written to firmware and verified", app.Message());
+                Assert.Contains("group 0x01 0x04", File.ReadAllLines(board));
+                Assert.Equal(2, Form1.NUM_AMAD_CUSTOM_SENSORS);
+                app.Start(() => app.Board_Control<ToolStripMenuItem>("toolStripMenuItem_Custom_MT2_Save").PerformClick());
+                app.Answer("Save Preference File", "two.mt2");
+                Assert.Contains("Total_Num_Sensors      :   2", File.ReadAllText(Path.Combine(TestBoard.Folder, "two.mt2")));
+
+                app.Do(() => ids.Text = "01ZZ07");
+                app.Start(() => apply.PerformClick());
+                Assert.Equal("Error creating custom configuration", app.Message());
+                Assert.Contains("group 0x01 0x04", File.ReadAllLines(board));
+                app.Start(() => app.Board_Control<ToolStripMenuItem>("toolStripMenuItem_Custom_MT2_Save").PerformClick());
+                Assert.Equal("Error: sensor id's are hex, 00-FF", app.Message());
+
+                app.Do(() => ids.Text = "0104");
                 TestBoard.None();
                 app.Start(() => apply.PerformClick());
                 Assert.Equal("Error creating custom configuration", app.Message());
