@@ -122,6 +122,7 @@ namespace CapSensor.Tests
                 Assert.Equal(Color.FromArgb(188, 205, 215), gauge.BackFrame.FrameColor);
                 Assert.Equal(Color.FromArgb(16, 0, 0, 0), gauge.Scales[0].FillColor);
                 Assert.Equal(Color.FromArgb(180, 65, 140, 240), gauge.Pointers["Raw"].FillGradientEndColor);
+                Assert.False(app.Do(() => app.Main_Control<GaugeContainer>("gaugeContainer_Main").Serializer.TemplateMode));
             }
         }
     }

@@ -36,9 +36,10 @@ namespace Dundas.Gauges.Utilities
         /// <param name="theme">The theme to apply.</param>
         public static void AutoColor(GaugeContainer gauge, GaugeType gaugeType, GaugeColorTheme theme)
         {
+            bool templateMode = gauge.Serializer.TemplateMode;
             gauge.Serializer.TemplateMode = true;
             string temp = gauge.Serializer.SerializableContent;
-            gauge.Serializer.SerializableContent = "*.BorderColor,*.FillColor,*.FillGradientEndColor,*.CapFillColor,*.CapFillGradientEndColor,*.FrameColor,*.FrameGradientEndColor,*.BackColor";
+            gauge.Serializer.SerializableContent = "*.BorderColor,*.FillColor,*.FillGradientEndColor,*.CapFillColor,*.CapFillGradientEndColor,*.FrameColor,*.FrameGradientEndColor,*.BackColor,*.BackGradientEndColor,*.TextColor";
 
             switch (theme)
             {
@@ -115,6 +116,7 @@ namespace Dundas.Gauges.Utilities
             }
 
             gauge.Serializer.SerializableContent = temp;
+            gauge.Serializer.TemplateMode = templateMode;
         }
 
         private static void LoadTemplate(string template, GaugeContainer gauge)
