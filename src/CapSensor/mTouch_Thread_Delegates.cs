@@ -1,4 +1,4 @@
-using DundasWinGauge;
+using Dundas.Gauges.WinControl;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -421,16 +421,9 @@ namespace Dundas.Gauges.WinControl
     }
 }
 
-// Namespaces the tool only names in using directives: a namespace reaches another
+// A namespace the tool only names in using directives: a namespace reaches another
 // assembly only with a type in it
 namespace Dundas.Charting.WinControl
-{
-    internal class Namespace_Marker
-    {
-    }
-}
-
-namespace DundasWinGauge
 {
     internal class Namespace_Marker
     {

@@ -1,4 +1,4 @@
-using DundasWinGauge;
+using Dundas.Gauges.WinControl;
 using System.Drawing.Printing;
 
 namespace Dundas.Gauges.Utilities
