@@ -80,7 +80,7 @@ namespace CapSensor
         {
             //Delta Counts are 2 bytes each
             byte[]      custom_raw_buf_array = new byte[4];
-            byte[]      data_count_array = new byte[(int)Form1.m_settings.num_gauges * 4];
+            byte[]      data_count_array = new byte[Form1.m_settings.num_gauges * 4];
 
             //Need to reset to zero at each cycle
             byte           num_avg_bytes = 0;
@@ -1907,9 +1907,6 @@ namespace CapSensor
                             line = sr.ReadLine();
                             cells_array = line.Split(delimitor_array,
                                                      StringSplitOptions.RemoveEmptyEntries);
-
-                            cells_array = line.Split(delimitor_array,
-                                                     StringSplitOptions.RemoveEmptyEntries);
                             if (cells_array[0].ToUpper() == "Total_Num_Sensors".ToUpper())
                                 Form1.NUM_AMAD_CUSTOM_SENSORS = (byte)PICkitS.Utilities.Convert_Value_To_Int(cells_array[2]);
 
@@ -2254,8 +2251,6 @@ namespace CapSensor
                 
                 p_fversioninfo = versionInfo;
                 p_version = versionInfo.FileVersion;
-
-                versionInfo = null;
             }
 
             return (status);

@@ -200,7 +200,7 @@ namespace CapSensor
 
                     Form1.m_board_type = Form1.BOARD_TYPE.BUTTON_4;
                     Form1.m_thread_change_nav_display.BeginInvoke(false, force_config_reset, null, null);
-                    Form1.m_thread_Change_Gauges_To_Defined_Setting((gauge_indexes)gauge_indexes.BUTTON4);
+                    Form1.m_thread_Change_Gauges_To_Defined_Setting(gauge_indexes.BUTTON4);
                     break;
 
                 case 2:// Custom Gauges
@@ -224,7 +224,7 @@ namespace CapSensor
                     Form1.m_board_type = Form1.BOARD_TYPE.CUSTOM;
                     Form1.CUSTOM_SLAVE_ADDRESS = (byte)numericUpDown_Slave_Addr.Value;
                     Form1.m_thread_change_nav_display.BeginInvoke(true, force_config_reset, null, null);
-                    Form1.m_thread_Change_Gauges_To_Defined_Setting((gauge_indexes)gauge_indexes.CUSTOM);
+                    Form1.m_thread_Change_Gauges_To_Defined_Setting(gauge_indexes.CUSTOM);
                     m_we_have_displayed_a_custom_setup = true;
                     break;
 
@@ -257,7 +257,7 @@ namespace CapSensor
 
                     Form1.m_board_type = Form1.BOARD_TYPE.AMAD_CUSTOM;
                     Form1.m_thread_change_nav_display.BeginInvoke(true, true, null, null);
-                    Form1.m_thread_Change_Gauges_To_Defined_Setting((gauge_indexes)gauge_indexes.AMAD_CUSTOM);
+                    Form1.m_thread_Change_Gauges_To_Defined_Setting(gauge_indexes.AMAD_CUSTOM);
                     m_we_have_displayed_a_custom_amad_setup = true;
                     break;
 
