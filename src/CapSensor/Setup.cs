@@ -45,7 +45,7 @@ namespace CapSensor
             // Meatball gauge set-up
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer4_Button.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer4_Button.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer4_Button.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             // initialize the "Meatball" indicator
@@ -61,32 +61,32 @@ namespace CapSensor
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_Circular.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_Circular.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_Circular.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_Keypad.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_Keypad.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_Keypad.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_IO_Slider.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_IO_Slider.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Calculator.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_AMAD_Calculator.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Slider.StateIndicators.Count; last_state_indicators++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[last_state_indicators].Value = 25;
+                gaugeContainer_AMAD_Slider.StateIndicators[last_state_indicators].Value = Communication.OFF;
             }
 
             ControlBox = false;
@@ -365,26 +365,26 @@ namespace CapSensor
             m_last_demo_board_index = 0;
             for (int ControlSensor = 0; ControlSensor < 8; ControlSensor++)
             {
-                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = 25;
+                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = Communication.OFF;
             }
 
             for (int ControlSensor = 8; ControlSensor < gaugeContainer_Circular.StateIndicators.Count; ControlSensor++)
             {
-                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = 75;
+                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = Communication.ON;
             }
             
             gaugeContainer_Circular.Invalidate();
 
             for (int i = 0; i < gaugeContainer_Keypad.StateIndicators.Count; i++)
             {
-                gaugeContainer_Keypad.StateIndicators[i].Value = 25;
+                gaugeContainer_Keypad.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_Keypad.Invalidate();
 
             for (int i = 0; i < gaugeContainer_IO_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_IO_Slider.Invalidate();
@@ -396,26 +396,26 @@ namespace CapSensor
 
             for (int i = 0; i < gaugeContainer_Circular.StateIndicators.Count; i++)
             {
-                gaugeContainer_Circular.StateIndicators[i].Value = 25;
+                gaugeContainer_Circular.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_Circular.Invalidate();
 
             for (int i = 0; i < 10; i++)
             {
-                gaugeContainer_Keypad.StateIndicators[i].Value = 25;
+                gaugeContainer_Keypad.StateIndicators[i].Value = Communication.OFF;
             }
 
             for (int i = 10; i < gaugeContainer_Keypad.StateIndicators.Count; i++)
             {
-                gaugeContainer_Keypad.StateIndicators[i].Value = 75;
+                gaugeContainer_Keypad.StateIndicators[i].Value = Communication.ON;
             }
             
             gaugeContainer_Keypad.Invalidate();
 
             for (int i = 0; i < gaugeContainer_IO_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_IO_Slider.Invalidate();
@@ -427,26 +427,26 @@ namespace CapSensor
 
             for (int i = 0; i < gaugeContainer_Circular.StateIndicators.Count; i++)
             {
-                gaugeContainer_Circular.StateIndicators[i].Value = 25;
+                gaugeContainer_Circular.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_Circular.Invalidate();
 
             for (int i = 0; i < gaugeContainer_Keypad.StateIndicators.Count; i++)
             {
-                gaugeContainer_Keypad.StateIndicators[i].Value = 25;
+                gaugeContainer_Keypad.StateIndicators[i].Value = Communication.OFF;
             }
             
             gaugeContainer_Keypad.Invalidate();
 
             for (int i = 0; i < 7; i++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
             for (int i = 7; i < gaugeContainer_IO_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[i].Value = 75;
+                gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.ON;
             }
             
             gaugeContainer_IO_Slider.Invalidate();
@@ -458,26 +458,26 @@ namespace CapSensor
 
             for (int i = 0; i < 9; i++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.OFF;
             }
 
             for (int i = 9; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = 75;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.ON;
             }
 
             gaugeContainer_AMAD_Gamepad.Invalidate();
 
             for (int i = 0; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Calculator.Invalidate();
 
             for (int i = 0; i < gaugeContainer_AMAD_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Slider.Invalidate();
@@ -489,26 +489,26 @@ namespace CapSensor
 
             for (int i = 0; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Gamepad.Invalidate();
 
             for (int i = 0; i < 20; i++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.OFF;
             }
 
             for (int i = 20; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = 75;
+                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.ON;
             }
 
             gaugeContainer_AMAD_Calculator.Invalidate();
 
             for (int i = 0; i < gaugeContainer_AMAD_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Slider.Invalidate();
@@ -520,26 +520,26 @@ namespace CapSensor
 
             for (int i = 0; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Gamepad.Invalidate();
 
             for (int i = 0; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.OFF;
             }
 
             gaugeContainer_AMAD_Calculator.Invalidate();
 
             for (int i = 0; i < 17; i++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = 25;
+                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
             for (int i = 17; i < gaugeContainer_AMAD_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = 75;
+                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = Communication.ON;
             }
 
             gaugeContainer_AMAD_Slider.Invalidate();
@@ -556,19 +556,19 @@ namespace CapSensor
             {
                 for (int i = 0; i < 8; i++)
                 {
-                    gaugeContainer_Circular.StateIndicators[i].Value = 25;
+                    gaugeContainer_Circular.StateIndicators[i].Value = Communication.OFF;
                 }
                 gaugeContainer_Circular.Invalidate();
 
                 for (int i = 0; i < 10; i++)
                 {
-                    gaugeContainer_Keypad.StateIndicators[i].Value = 25;
+                    gaugeContainer_Keypad.StateIndicators[i].Value = Communication.OFF;
                 }
                 gaugeContainer_Keypad.Invalidate();
 
                 for (int i = 0; i < 7; i++)
                 {
-                    gaugeContainer_IO_Slider.StateIndicators[i].Value = 25;
+                    gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.OFF;
                 }
                 gaugeContainer_IO_Slider.Invalidate();
             }
