@@ -2158,9 +2158,9 @@ namespace CapSensor
                     lower_limit = (int)(Form1.m_sensor_data[p_index].avg * 0.97);
                     upper_limit = (int)(Form1.m_sensor_data[p_index].avg * 1.006);
 
-                    if(upper_limit > 65535)
+                    if(upper_limit > ushort.MaxValue)
                     {
-                        upper_limit = 65535;
+                        upper_limit = ushort.MaxValue;
                     }
                     break;
 
@@ -2183,9 +2183,9 @@ namespace CapSensor
                     break;
             }
 
-            if (upper_limit > 65535)
+            if (upper_limit > ushort.MaxValue)
             {
-                upper_limit = 65535;
+                upper_limit = ushort.MaxValue;
             }
 
             // Move the limit that will be farther from the current limit first

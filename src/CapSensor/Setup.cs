@@ -307,7 +307,7 @@ namespace CapSensor
 
             switch (p_index)
             {
-                case 0: // Circular
+                case (int)gauge_indexes.WHEEL: // Circular
                     Form1.m_board_type = Form1.BOARD_TYPE.WHEEL;
                     Light_Circle();
                     break;
@@ -348,16 +348,16 @@ namespace CapSensor
 
         private void gaugeContainer_Circular_MouseDown(object sender, MouseEventArgs e)
         {
-            Light_Correct_Demo_Board_Object(0);
+            Light_Correct_Demo_Board_Object((int)gauge_indexes.WHEEL);
         }
 
         private void gaugeContainer_Keypad_MouseDown(object sender, MouseEventArgs e)
         {
-            Light_Correct_Demo_Board_Object(1);
+            Light_Correct_Demo_Board_Object((int)gauge_indexes.KEYPAD);
         }
         private void gaugeContainer_IO_Slider_MouseDown(object sender, MouseEventArgs e)
         {
-            Light_Correct_Demo_Board_Object(2);
+            Light_Correct_Demo_Board_Object((int)gauge_indexes.SLIDER);
         }
 
         private void Light_Circle()
@@ -456,12 +456,12 @@ namespace CapSensor
         {
             m_last_amad_board_index = 0;
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < Form1.NUM_AMAD_GAMEPAD_SENSORS; i++)
             {
                 gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int i = 9; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
+            for (int i = Form1.NUM_AMAD_GAMEPAD_SENSORS; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
             {
                 gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.ON;
             }
@@ -494,12 +494,12 @@ namespace CapSensor
 
             gaugeContainer_AMAD_Gamepad.Invalidate();
 
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Form1.NUM_AMAD_CALCULATOR_SENSORS; i++)
             {
                 gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int i = 20; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
+            for (int i = Form1.NUM_AMAD_CALCULATOR_SENSORS; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
             {
                 gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.ON;
             }
