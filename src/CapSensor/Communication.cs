@@ -10,7 +10,7 @@ namespace CapSensor
         #region Constants
 
         //Fixed slave address for touch detecting PIC16LF753, used for SLIDER and KEYPAD
-        private const byte TOUCH_SENSOR_SLAVE_ADDR = 0x42;
+        public const byte TOUCH_SENSOR_SLAVE_ADDR = 0x42;
 
         public const int ON     = 75;
         public const int OFF    = 25;

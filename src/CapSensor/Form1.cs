@@ -26,7 +26,6 @@ namespace CapSensor
         // Sensors on each board, in BOARD_TYPE order; the custom boards keep their own count
         private static readonly ushort[] NUM_BOARD_SENSORS = { 4, 10, 7, 4, 0, NUM_AMAD_GAMEPAD_SENSORS, NUM_AMAD_CALCULATOR_SENSORS, NUM_AMAD_SLIDER_SENSORS, 0 };
 
-        private const byte DEMO_SLAVE_ADDRESS = 0x42;
         private const ushort DEFAULT_LOWER_LIMIT = 0;
         private const ushort DEFAULT_UPPER_LIMIT = 1023;
         private const ushort DEFAULT_TRIP = 50;
@@ -138,7 +137,7 @@ namespace CapSensor
         public static board_flags m_first_time_displayed = new board_flags();
 
         public static byte[] m_custom_amad_sensor_array = new byte[MAX_NUM_SENSORS];
-        public static byte CUSTOM_SLAVE_ADDRESS = DEMO_SLAVE_ADDRESS;
+        public static byte CUSTOM_SLAVE_ADDRESS = Communication.TOUCH_SENSOR_SLAVE_ADDR;
         public static byte NUM_CUSTOM_SENSORS = 1;
         public static ushort NUM_AMAD_CUSTOM_SENSORS = 1;
 
@@ -188,7 +187,7 @@ namespace CapSensor
                                   : NUM_BOARD_SENSORS[(int)m_board_type];
             m_settings.lower_gauge_index = 0;
             m_settings.upper_gauge_index = is_custom(m_board_type) ? 1 : m_settings.num_gauges;
-            m_settings.slave_addr = (m_board_type == BOARD_TYPE.CUSTOM) ? CUSTOM_SLAVE_ADDRESS : DEMO_SLAVE_ADDRESS;
+            m_settings.slave_addr = (m_board_type == BOARD_TYPE.CUSTOM) ? CUSTOM_SLAVE_ADDRESS : Communication.TOUCH_SENSOR_SLAVE_ADDR;
             m_settings.gauge_lower_limit = DEFAULT_LOWER_LIMIT;
             m_settings.gauge_upper_limit = DEFAULT_UPPER_LIMIT;
         }
@@ -712,7 +711,7 @@ namespace CapSensor
             gauge_settings settings = new gauge_settings();
             settings.num_gauges = 1;
             settings.upper_gauge_index = 1;
-            settings.slave_addr = DEMO_SLAVE_ADDRESS;
+            settings.slave_addr = Communication.TOUCH_SENSOR_SLAVE_ADDR;
             settings.gauge_lower_limit = DEFAULT_LOWER_LIMIT;
             settings.gauge_upper_limit = DEFAULT_UPPER_LIMIT;
             settings.enable_polling = true;
