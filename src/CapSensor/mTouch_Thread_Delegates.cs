@@ -23,7 +23,7 @@ namespace CapSensor
 //	####################################################
 	public delegate void thread_update_aux2_pointer(int p_index, ushort p_value, bool p_visible);
 	public delegate void thread_update_aux1_pointer(int p_index, ushort p_value, bool p_visible);
-	public delegate void thread_update_guardband_pointer(int p_index, bool write_ee, ushort p_value, bool p_visible);
+	public delegate void thread_update_guardband_pointer(int p_index, bool p_write_ee, ushort p_value, bool p_visible);
 	public delegate void thread_update_trip_pointer(int p_index, bool p_write_ee, ushort p_value, bool p_visible);
 //	####################################################
 	public delegate void thread_post_message_box(string p_msg);
