@@ -14,7 +14,7 @@ namespace CapSensor
         private int m_last_amad_board_index = 1;
 
         // Gap in pixels between the Board window and the main window
-        private const int OFF = 10;
+        private const int WINDOW_GAP = 10;
 
         private bool m_form_has_loaded = false;
         private bool m_we_have_displayed_a_custom_setup = false;
@@ -39,54 +39,54 @@ namespace CapSensor
             
             StartPosition = FormStartPosition.Manual;
             Point loc = Form1.m_form_location;
-            loc.X -= this.Width + OFF;
+            loc.X -= this.Width + WINDOW_GAP;
             Location = loc;
 
             // Meatball gauge set-up
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer4_Button.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer4_Button.StateIndicators.Count; i++)
             {
-                gaugeContainer4_Button.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer4_Button.StateIndicators[i].Value = Communication.OFF;
             }
 
             // initialize the "Meatball" indicator
-            StateIndicator indicator_5 = gaugeContainer4_Button.StateIndicators.Add("Meatball");
-            indicator_5.ValueSource = "Meatball";
-            indicator_5.Image = gaugeContainer4_Button.NamedImages[0].Name;
-            indicator_5.ImageTransColor = Color.Teal;
-            indicator_5.Location.Y = 23;
-            indicator_5.Location.X = 0;
-            indicator_5.Size.Height = 75;
-            indicator_5.Size.Width = 25;
-            indicator_5.ZOrder = 0;
+            StateIndicator meatball_indicator = gaugeContainer4_Button.StateIndicators.Add("Meatball");
+            meatball_indicator.ValueSource = "Meatball";
+            meatball_indicator.Image = gaugeContainer4_Button.NamedImages[0].Name;
+            meatball_indicator.ImageTransColor = Color.Teal;
+            meatball_indicator.Location.Y = 23;
+            meatball_indicator.Location.X = 0;
+            meatball_indicator.Size.Height = 75;
+            meatball_indicator.Size.Width = 25;
+            meatball_indicator.ZOrder = 0;
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_Circular.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_Circular.StateIndicators.Count; i++)
             {
-                gaugeContainer_Circular.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_Circular.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_Keypad.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_Keypad.StateIndicators.Count; i++)
             {
-                gaugeContainer_Keypad.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_Keypad.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_IO_Slider.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_IO_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_IO_Slider.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_IO_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_AMAD_Gamepad.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Gamepad.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_AMAD_Gamepad.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Calculator.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_AMAD_Calculator.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Calculator.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_AMAD_Calculator.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int last_state_indicators = 0; last_state_indicators < gaugeContainer_AMAD_Slider.StateIndicators.Count; last_state_indicators++)
+            for (int i = 0; i < gaugeContainer_AMAD_Slider.StateIndicators.Count; i++)
             {
-                gaugeContainer_AMAD_Slider.StateIndicators[last_state_indicators].Value = Communication.OFF;
+                gaugeContainer_AMAD_Slider.StateIndicators[i].Value = Communication.OFF;
             }
 
             ControlBox = false;
@@ -363,14 +363,14 @@ namespace CapSensor
         private void Light_Circle()
         {
             m_last_demo_board_index = 0;
-            for (int ControlSensor = 0; ControlSensor < 8; ControlSensor++)
+            for (int i = 0; i < 8; i++)
             {
-                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = Communication.OFF;
+                gaugeContainer_Circular.StateIndicators[i].Value = Communication.OFF;
             }
 
-            for (int ControlSensor = 8; ControlSensor < gaugeContainer_Circular.StateIndicators.Count; ControlSensor++)
+            for (int i = 8; i < gaugeContainer_Circular.StateIndicators.Count; i++)
             {
-                gaugeContainer_Circular.StateIndicators[ControlSensor].Value = Communication.ON;
+                gaugeContainer_Circular.StateIndicators[i].Value = Communication.ON;
             }
             
             gaugeContainer_Circular.Invalidate();
