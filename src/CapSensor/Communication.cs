@@ -473,16 +473,7 @@ namespace CapSensor
                 }
                 catch
                 {
-                    if (sr != null)
-                    {
-                        try
-                        {
-                            sr.Close();
-                        }
-                        catch
-                        {
-                        }
-                    }
+                    close_after_error(sr);
                     done = false;
                 }                   
             }
@@ -595,16 +586,7 @@ namespace CapSensor
                 }
                 catch
                 {
-                    if (sr != null)
-                    {
-                        try
-                        {
-                            sr.Close();
-                        }
-                        catch
-                        {
-                        }
-                    }
+                    close_after_error(sr);
                     done = false;
                 }
             }
@@ -1097,16 +1079,7 @@ namespace CapSensor
             }
             catch
             {
-                if (sr != null)
-                {
-                    try
-                    {
-                        sr.Close();
-                    }
-                    catch
-                    {
-                    }
-                }
+                close_after_error(sr);
                 done = false;
             }
             
@@ -2157,11 +2130,6 @@ namespace CapSensor
                 case (Form1.BOARD_TYPE.AMAD_CUSTOM):
                     lower_limit = (int)(Form1.m_sensor_data[p_index].avg * 0.97);
                     upper_limit = (int)(Form1.m_sensor_data[p_index].avg * 1.006);
-
-                    if(upper_limit > ushort.MaxValue)
-                    {
-                        upper_limit = ushort.MaxValue;
-                    }
                     break;
 
                 case (Form1.BOARD_TYPE.KEYPAD):
@@ -2225,6 +2193,21 @@ namespace CapSensor
             for (int i = Form1.m_settings.lower_gauge_index; i < Form1.m_settings.upper_gauge_index; i++)
             {
                 autoscale_gauge(i, ref lower_limit, ref upper_limit);
+            }
+        }
+
+        // A write failed: close the file, and ignore that closing flushes again and fails too
+        private static void close_after_error(StreamWriter p_writer)
+        {
+            if (p_writer != null)
+            {
+                try
+                {
+                    p_writer.Close();
+                }
+                catch
+                {
+                }
             }
         }
 
