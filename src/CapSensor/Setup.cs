@@ -719,11 +719,7 @@ namespace CapSensor
 
             for (int i = 0; i < id_strings.Length; i++)
             {
-                if (id_strings[i] == "")
-                {
-                    break;
-                }
-                else if (!Byte.TryParse(id_strings[i], NumberStyles.HexNumber, null, out group_id[i]))
+                if (!Byte.TryParse(id_strings[i], NumberStyles.HexNumber, null, out group_id[i]))
                 {
                     MessageBox.Show("Error creating custom configuration");
                     return;
@@ -811,11 +807,7 @@ namespace CapSensor
 
             for (int i = 0; i < id_temp_string.Length; i++)
             {
-                if (id_temp_string[i] == "")
-                {
-                    break;
-                }
-                else if (!Byte.TryParse(id_temp_string[i], NumberStyles.HexNumber, null, out id))
+                if (!Byte.TryParse(id_temp_string[i], NumberStyles.HexNumber, null, out id))
                 {
                     MessageBox.Show("Error: sensor id's are hex, 00-FF");
                     return;
